@@ -237,7 +237,7 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 	private void updateDoubleTime () {
 		if (hardMode && timerDouble > 0) {
 			timerDouble -= Time.deltaTime;
-			if (timerDouble < 0) {
+			if (timerDouble <= 0) {
 				timerDouble = 0;
 				event_Tumbling();
 			}
