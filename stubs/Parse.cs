@@ -30,7 +30,6 @@ namespace Parse {
 		}
 
 		public object this[string key] {
-			get { return data[key]; }
 			set { data[key] = ParseStore.normalize(value); }
 		}
 

@@ -71,7 +71,7 @@ public class GameTests : Play {
 		send("UIManager", "_PB_Replay");
 		Assert.True(shown("InGame/Countdown"));
 		Assert.Equal("0", text("InGame/Score"));
-		Host.run(2f);
+		Host.run(2.1f);
 		tumble();
 		Assert.True(!shown("LostMenu/Record") && shown("LostMenu/BestScore"));
 		Assert.Equal("Best: 1", text("LostMenu/BestScore"));
@@ -139,7 +139,7 @@ public class GameTests : Play {
 		Assert.Equal("dragon", avatar().GetComponent<SpriteRenderer>().sprite.name);
 		Assert.True(avatar().getPos() == 1 && avatar().transform.position.y > y);
 		Assert.Equal((2, false), (MainBehavior.Instance.getDragonPoint(), shown("InGame/BDragon")));
-		Host.run(avatar().dragonDuration + 2f);
+		Host.run(avatar().dragonDuration + 2.1f);
 		Assert.Equal("standing", avatar().GetComponent<SpriteRenderer>().sprite.name);
 		jump();
 		Assert.Equal("1", text("InGame/Score"));

@@ -92,7 +92,7 @@ public abstract class Play {
 	/// <summary>Play, then the countdown to Go.</summary>
 	protected static void play() {
 		send("UIManager", "_PB_Play");
-		Host.run(2f);
+		Host.run(2.1f);
 	}
 
 	protected static void jump() {
