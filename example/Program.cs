@@ -123,7 +123,9 @@ public static class Program {
 				s.AppendLine(path(go) + ": plays " + audio.clip.name);
 			}
 		}
-		s.AppendLine("camera: rect " + Camera.main?.rect + ", background " + Camera.main?.backgroundColor);
+		if(Camera.main != null) {
+			s.AppendLine("camera: rect " + Camera.main.rect + ", background " + Camera.main.backgroundColor);
+		}
 		return s.ToString();
 	}
 }
