@@ -297,13 +297,9 @@ namespace UnityEngine {
 			}
 			foreach(var d in doomed.Where(d => d.at <= time + 1e-6).ToList()) {
 				doomed.Remove(d);
-				if(d.obj is GameObject go) {
-					go.transform.parent = null;
-					go.destroy();
-				} else if(d.obj is Component c) {
-					c.destroyed = true;
-					c.gameObject.components.Remove(c);
-				}
+				GameObject go = (GameObject)d.obj;
+				go.transform.parent = null;
+				go.destroy();
 			}
 		}
 
