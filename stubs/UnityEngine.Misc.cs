@@ -119,6 +119,10 @@ namespace UnityEngine {
 
 		public static void SetInt(string key, int value) {
 			saved.ints[key] = value;
+			save();
+		}
+
+		private static void save() {
 			File.WriteAllText(file, JsonSerializer.Serialize(saved));
 		}
 
@@ -128,7 +132,7 @@ namespace UnityEngine {
 
 		public static void SetString(string key, string value) {
 			saved.strings[key] = value;
-			File.WriteAllText(file, JsonSerializer.Serialize(saved));
+			save();
 		}
 	}
 
