@@ -41,9 +41,9 @@ public class GameTests : Play {
 		jump();
 		Assert.Equal("1", text("InGame/Score"));
 		Assert.Contains("Sound Jump", output.ToString());
-		Assert.Equal("standing", avatar().GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("standing", avatarShows());
 		tumble();
-		Assert.Equal("tumbling", avatar().GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("tumbling", avatarShows());
 		Assert.True(shown("LostMenu") && !shown("InGame"));
 		Assert.Equal("1", text("LostMenu/Score"));
 	}
@@ -122,7 +122,7 @@ public class GameTests : Play {
 		nextBarrel().setColor(_color.BLUE_GREEN);
 		send("MainBehavior", "event_Button", (int)_color.GREEN);
 		Host.run(1f);
-		Assert.Equal("tumbling", avatar().GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("tumbling", avatarShows());
 	}
 
 	[Fact]
@@ -136,11 +136,11 @@ public class GameTests : Play {
 		Host.run(2.5f);
 		float y = avatar().transform.position.y;
 		tumble();
-		Assert.Equal("dragon", avatar().GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("dragon", avatarShows());
 		Assert.True(avatar().getPos() == 1 && avatar().transform.position.y > y);
 		Assert.Equal((2, false), (MainBehavior.Instance.getDragonPoint(), shown("InGame/BDragon")));
 		Host.run(avatar().dragonDuration + 2.1f);
-		Assert.Equal("standing", avatar().GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("standing", avatarShows());
 		jump();
 		Assert.Equal("1", text("InGame/Score"));
 		Assert.False(shown("LostMenu"));

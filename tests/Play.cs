@@ -82,6 +82,11 @@ public abstract class Play {
 		return UnityEngine.Object.FindObjectsOfType<LittleAvatar>()[0];
 	}
 
+	/// <summary>The name of the avatar's sprite: its state.</summary>
+	protected static string avatarShows() {
+		return avatar().GetComponent<SpriteRenderer>().sprite.name;
+	}
+
 	/// <summary>The barrel above the avatar's.</summary>
 	protected static Barrel nextBarrel() {
 		Transform barrels = GameObject.FindWithTag("BarrelManager").transform;
