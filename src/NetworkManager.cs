@@ -39,6 +39,8 @@ public class NetworkManager : SingletonBehaviour<NetworkManager> {
 
 	private News lastUpdatedNews;
 	private LinkedList<Score> scoreList;
+	private readonly object scoreLock = new object();
+	private int scoreRequest;
 	private Score playerScore;
 	private int lastNewsID;
 
@@ -119,17 +121,30 @@ public class NetworkManager : SingletonBehaviour<NetworkManager> {
 	}
 
 	public void updateTopScore(int limit, int slot = 0){
-		// The list is cleared at once, so until the reply arrives getTopScore returns an empty
-		// list.
-		scoreList.Clear();
+		// The list is emptied at once, so until the reply arrives getTopScore returns an empty
+		// list. Each reply fills a list of its own, and only the last request's reply replaces it.
+		int request;
+		lock(scoreLock){
+			scoreList = new LinkedList<Score>();
+			request = ++scoreRequest;
+		}
 		var query = ParseObject.GetQuery("BestScore").WhereEqualTo("slot", slot).OrderByDescending("score").ThenBy("playerName").Limit(limit);
 		query.FindAsync().ContinueWith(t => {
-			// Entries are added in order of descending score, then by name for ties.
-			IEnumerable<ParseObject> results = t.Result;
-			foreach(ParseObject result in results){
-				scoreList.AddLast(new Score(result.Get<string>("playerName"), result.Get<int>("score"), result.Get<string>("playerUniqueID") == getUID(), result.Get<int>("slot")));
+			// Entries are added in order of descending score, then by name for ties. A failed
+			// query leaves the list empty.
+			LinkedList<Score> list = new LinkedList<Score>();
+			if(!t.IsFaulted && !t.IsCanceled){
+				IEnumerable<ParseObject> results = t.Result;
+				foreach(ParseObject result in results){
+					list.AddLast(new Score(result.Get<string>("playerName"), result.Get<int>("score"), result.Get<string>("playerUniqueID") == getUID(), result.Get<int>("slot")));
+				}
 			}
-			isEventScore = true;
+			lock(scoreLock){
+				if(request == scoreRequest){
+					scoreList = list;
+					isEventScore = true;
+				}
+			}
 		});
 	}
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using Parse;
 using Soomla.Store;
 using UnityEngine;
@@ -185,6 +186,12 @@ public class GameTests : Play {
 		PlayerPrefs.SetString("_UID_", "me");
 		start("Me");
 		send("UIManager", "_PB_TopScore");
+		until(() => text("Content") != "Loading...");
+		Assert.Equal("\n1\t- Amy 30\n2\t- Me* 20\n3\t- Zed 10\n", text("Content"));
+		// Pressed twice in a row, the board shows one reply, not both.
+		Program.send(Program.find("UIManager"), "_PB_TopScore");
+		send("UIManager", "_PB_TopScore");
+		Thread.Sleep(200);
 		until(() => text("Content") != "Loading...");
 		Assert.Equal("\n1\t- Amy 30\n2\t- Me* 20\n3\t- Zed 10\n", text("Content"));
 	}
