@@ -622,8 +622,8 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 			playerName = pn;
 			PlayerPrefs.SetString(PLAYER_NAME, playerName);
 
-			NetworkManager.Instance.setTopScore (playerName, bestHardScore, MainBehavior.Instance.getSecureString(bestHardScore, 3), (int)_topScoreType.HARDMODE_SCORE);
-			NetworkManager.Instance.setTopScore (playerName, bestScore, MainBehavior.Instance.getSecureString(bestScore, 3), (int)_topScoreType.NORMALMODE_SCORE);
+			NetworkManager.Instance.setTopScore (playerName, bestHardScore, MainBehavior.Instance.getSecureString(bestHardScore, 3, true), (int)_topScoreType.HARDMODE_SCORE);
+			NetworkManager.Instance.setTopScore (playerName, bestScore, MainBehavior.Instance.getSecureString(bestScore, 3, false), (int)_topScoreType.NORMALMODE_SCORE);
 		}
 	}
 	
@@ -772,8 +772,8 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 		UIManager.Instance.updateDragonPoint (dragonPoint);
 
 		if (playerName != DEFAULT_PLAYER_NAME) {
-			NetworkManager.Instance.setTopScore (playerName, bestHardScore, MainBehavior.Instance.getSecureString(bestHardScore, 3), (int)_topScoreType.HARDMODE_SCORE);
-			NetworkManager.Instance.setTopScore (playerName, bestScore, MainBehavior.Instance.getSecureString(bestScore, 3), (int)_topScoreType.NORMALMODE_SCORE);
+			NetworkManager.Instance.setTopScore (playerName, bestHardScore, MainBehavior.Instance.getSecureString(bestHardScore, 3, true), (int)_topScoreType.HARDMODE_SCORE);
+			NetworkManager.Instance.setTopScore (playerName, bestScore, MainBehavior.Instance.getSecureString(bestScore, 3, false), (int)_topScoreType.NORMALMODE_SCORE);
 		}
 	}
 
@@ -822,10 +822,10 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 			setBestScore (score);
 			if (hardMode) {
 				ObscuredPrefs.SetInt(BEST_HARD_SCORE, bestHardScore);
-				NetworkManager.Instance.setTopScore (playerName, bestHardScore, MainBehavior.Instance.getSecureString(bestHardScore, 3), (int)_topScoreType.HARDMODE_SCORE);
+				NetworkManager.Instance.setTopScore (playerName, bestHardScore, MainBehavior.Instance.getSecureString(bestHardScore, 3, true), (int)_topScoreType.HARDMODE_SCORE);
 			} else {
 				ObscuredPrefs.SetInt(BEST_SCORE, bestScore);
-				NetworkManager.Instance.setTopScore (playerName, bestScore, MainBehavior.Instance.getSecureString(bestScore, 3), (int)_topScoreType.NORMALMODE_SCORE);
+				NetworkManager.Instance.setTopScore (playerName, bestScore, MainBehavior.Instance.getSecureString(bestScore, 3, false), (int)_topScoreType.NORMALMODE_SCORE);
 			}
 			UIManager.Instance.updateBestScore (getBestScore());
 
@@ -954,8 +954,8 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 	}
 	#endregion
 	#region Sécurité
-	private string getSecureString(int data) {
-		string dataToHash = data + ((getHardMode ()) ? secretHashHC : secretHash);
+	private string getSecureString(int data, bool hardCore) {
+		string dataToHash = data + ((hardCore) ? secretHashHC : secretHash);
 		
 		byte[] bytes = Encoding.ASCII.GetBytes(dataToHash);
 		
@@ -963,8 +963,8 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 		return Convert.ToBase64String(sha1.ComputeHash(bytes));
 	}
 	
-	public string getSecureString(int data, int length) {
-		string sd = getSecureString (data);
+	public string getSecureString(int data, int length, bool hardCore) {
+		string sd = getSecureString (data, hardCore);
 		int sdl = sd.Length;
 		int l = sdl - length;
 		l /= 2;

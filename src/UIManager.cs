@@ -374,9 +374,9 @@ public class UIManager : SingletonBehaviour<UIManager> {
 		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Score").GetComponent<Text>().text = bestscore.ToString();
 		transform.FindChild("Canvas").FindChild("PauseMenu").FindChild("BestScore").GetComponent<Text>().text = bestscore.ToString();
 		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("BestScore").GetComponent<Text>().text = SingletonBehaviour<LanguageManager>.Instance.GetText("end.bestscore") + bestscore.ToString();
-		// The same string, built from the best score with the argument 3, is shown on both the
-		// main menu and the end screen.
-		string hashScore = SingletonBehaviour<MainBehavior>.Instance.getSecureString(bestscore, 3);
+		// The same string, built from the best score with the argument 3 and the mode's key, is
+		// shown on both the main menu and the end screen.
+		string hashScore = SingletonBehaviour<MainBehavior>.Instance.getSecureString(bestscore, 3, SingletonBehaviour<MainBehavior>.Instance.getHardMode());
 		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Hash").GetComponent<Text>().text = hashScore;
 		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("Hash").GetComponent<Text>().text = hashScore;
 	}

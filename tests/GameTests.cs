@@ -23,7 +23,7 @@ public class GameTests : Play {
 		button(0);
 		Assert.False(shown("PopUp(Clone)"));
 		until(() => rows("BestScore").Length == 2);
-		Assert.All(rows("BestScore"), r => Assert.Equal(("Ann", MainBehavior.Instance.getSecureString(0, 3)), (r.Get<string>("playerName"), r.Get<string>("securityCode"))));
+		Assert.All(rows("BestScore"), r => Assert.Equal(("Ann", MainBehavior.Instance.getSecureString(0, 3, r.Get<int>("slot") == 1)), (r.Get<string>("playerName"), r.Get<string>("securityCode"))));
 		Assert.Equal(new[]{ 0, 1 }, rows("BestScore").Select(r => r.Get<int>("slot")).OrderBy(s => s));
 		start();
 		button(0);
