@@ -99,6 +99,11 @@ public class PopUpWindow : MonoBehaviour {
 				eventsBT[idButton].triggerEvent();
 			}
 		}
+		// An input window with no event closes too once something was typed.
+		else if(winType==_windowsType.INPUT && transform.FindChild("Input").GetComponent<InputField>().text!=string.Empty)
+		{
+			SingletonBehaviour<PopUpManager>.Instance.closePopUp(id);
+		}
 		// Other window types close on any button press, even one with no event.
 		if(winType!=_windowsType.INPUT)
 		{
