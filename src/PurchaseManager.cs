@@ -26,7 +26,11 @@ public class PurchaseManager : SingletonBehaviour<PurchaseManager> {
     public void init() {
         if (!isInit) {
             // Handlers are attached before Initialize, so events raised during initialization
-            // reach them.
+            // reach them; each is first removed, so a retry attaches it only once.
+            StoreEvents.OnSoomlaStoreInitialized -= _event_StoreInitialized;
+            StoreEvents.OnGoodBalanceChanged -= _event_GoodBalanceChanged;
+            StoreEvents.OnMarketPurchase -= _event_MarketPurchase;
+            StoreEvents.OnRestoreTransactionsFinished -= _event_RestoreTransactions;
             StoreEvents.OnSoomlaStoreInitialized += _event_StoreInitialized;
             StoreEvents.OnGoodBalanceChanged += _event_GoodBalanceChanged;
             StoreEvents.OnMarketPurchase += _event_MarketPurchase;
