@@ -121,7 +121,9 @@ public class AudioManager : SingletonBehaviour<AudioManager> {
 	/// </summary>
 	public void playDied(){
 		if(soundEnable && endMusicClip != null){
-			audioSys.Stop();
+			if(audioSys){
+				audioSys.Stop();
+			}
 			AudioSource.PlayClipAtPoint(endMusicClip, transform.position, endMusicVolume);
 		}
 	}
