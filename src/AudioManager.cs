@@ -76,8 +76,8 @@ public class AudioManager : SingletonBehaviour<AudioManager> {
 			if(musicEnable){
 				audioSys.loop = true;
 				
-				if(audioSys.clip != (SingletonBehaviour<MainBehavior>.Instance.isMenu() ? musicClipMenu : musicClipInGame)){
-					audioSys.clip = SingletonBehaviour<MainBehavior>.Instance.isMenu() ? musicClipMenu : musicClipInGame;
+				if(audioSys.clip != (MainBehavior.Instance.isMenu() ? musicClipMenu : musicClipInGame)){
+					audioSys.clip = MainBehavior.Instance.isMenu() ? musicClipMenu : musicClipInGame;
 					audioSys.time = 0;
 				}
 				
@@ -94,8 +94,8 @@ public class AudioManager : SingletonBehaviour<AudioManager> {
 			if(musicEnable){
 				audioSys.loop = true;
 				
-				if(audioSys.clip != (SingletonBehaviour<MainBehavior>.Instance.isMenu() ? musicClipMenu : musicClipInGame)){
-					audioSys.clip = SingletonBehaviour<MainBehavior>.Instance.isMenu() ? musicClipMenu : musicClipInGame;
+				if(audioSys.clip != (MainBehavior.Instance.isMenu() ? musicClipMenu : musicClipInGame)){
+					audioSys.clip = MainBehavior.Instance.isMenu() ? musicClipMenu : musicClipInGame;
 					audioSys.time = 0;
 				}
 				

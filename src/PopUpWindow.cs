@@ -91,7 +91,7 @@ public class PopUpWindow : MonoBehaviour {
 				if(txt!=string.Empty)
 				{
 					eventsBT[idButton].triggerEvent(txt);
-					SingletonBehaviour<PopUpManager>.Instance.closePopUp(id);
+					PopUpManager.Instance.closePopUp(id);
 				}
 			}
 			else
@@ -102,12 +102,12 @@ public class PopUpWindow : MonoBehaviour {
 		// An input window with no event closes too once something was typed.
 		else if(winType==_windowsType.INPUT && transform.FindChild("Input").GetComponent<InputField>().text!=string.Empty)
 		{
-			SingletonBehaviour<PopUpManager>.Instance.closePopUp(id);
+			PopUpManager.Instance.closePopUp(id);
 		}
 		// Other window types close on any button press, even one with no event.
 		if(winType!=_windowsType.INPUT)
 		{
-			SingletonBehaviour<PopUpManager>.Instance.closePopUp(id);
+			PopUpManager.Instance.closePopUp(id);
 		}
 	}
 

@@ -32,7 +32,7 @@ public class SocialNetwork : SingletonBehaviour<SocialNetwork> {
 			Debug.LogError("Twitter share message is too long");
 		}
 		// Depends on a LanguageManager instance being present, which supplies the language code.
-		Application.OpenURL(TWITTER_ADDRESS + "?text=" + WWW.EscapeURL(textToShare) + "&lang=" + WWW.EscapeURL (SingletonBehaviour<LanguageManager>.Instance.GetText("share.language")));
+		Application.OpenURL(TWITTER_ADDRESS + "?text=" + WWW.EscapeURL(textToShare) + "&lang=" + WWW.EscapeURL (LanguageManager.Instance.GetText("share.language")));
 	}
 	
 	public void ShareToFacebook(string textToShare)

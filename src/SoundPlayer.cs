@@ -38,7 +38,7 @@ public class SoundPlayer {
 	}
 
 	public void playOnce(string id, Vector2 pos){
-		if(!SingletonBehaviour<AudioManager>.Instance.isSound()){
+		if(!AudioManager.Instance.isSound()){
 			return;
 		}
 		// When ids repeat, the first entry with a clip wins; single sounds are checked before
@@ -63,7 +63,7 @@ public class SoundPlayer {
 	}
 	
 	public void playLoop(string id){
-		if(!SingletonBehaviour<AudioManager>.Instance.isSound()){
+		if(!AudioManager.Instance.isSound()){
 			return;
 		}
 		foreach(SingleSound sou in loopSound){

@@ -43,67 +43,67 @@ public class UIManager : SingletonBehaviour<UIManager> {
 
 	public void _PB_Play() {
 		showGame();
-		SingletonBehaviour<MainBehavior>.Instance.init();
+		MainBehavior.Instance.init();
 	}
 
 	public void _PB_Mode() {
 		// Hard mode can be toggled only once it is unlocked. Otherwise the button does nothing and
 		// the label is not refreshed.
-		if(SingletonBehaviour<MainBehavior>.Instance.isHardModeUnlock()) {
-			SingletonBehaviour<MainBehavior>.Instance.toggleHardMode();
+		if(MainBehavior.Instance.isHardModeUnlock()) {
+			MainBehavior.Instance.toggleHardMode();
 			updateMode();
 		}
 	}
 
 	public void _PB_AddDragon() {
-		PopUpButton yesB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.adsaccept"), new EventLinker(gameObject, "_PB_startRewardAds"));
-		PopUpButton noB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.adsrefuse"), null);
-		string contents = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.adscontents");
-		string title = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.adstitle");
-		SingletonBehaviour<PopUpManager>.Instance.creatPopUpQuestion(5, title, contents, yesB, noB);
+		PopUpButton yesB  = new PopUpButton(LanguageManager.Instance.GetText("popup.adsaccept"), new EventLinker(gameObject, "_PB_startRewardAds"));
+		PopUpButton noB  = new PopUpButton(LanguageManager.Instance.GetText("popup.adsrefuse"), null);
+		string contents = LanguageManager.Instance.GetText("popup.adscontents");
+		string title = LanguageManager.Instance.GetText("popup.adstitle");
+		PopUpManager.Instance.creatPopUpQuestion(5, title, contents, yesB, noB);
 	}
 
 	public void _PB_startRewardAds() {
-		EventLinker el = new EventLinker(SingletonBehaviour<MainBehavior>.Instance.gameObject, "event_rewardDragon");
-		SingletonBehaviour<AdSystem>.Instance.setEventRewarded(el);
-		SingletonBehaviour<AdSystem>.Instance.showInterstitial(true, true);
+		EventLinker el = new EventLinker(MainBehavior.Instance.gameObject, "event_rewardDragon");
+		AdSystem.Instance.setEventRewarded(el);
+		AdSystem.Instance.showInterstitial(true, true);
 	}
 
 	public void _PB_Pause() {
 		showPause();
-		SingletonBehaviour<MainBehavior>.Instance.setPause(true);
+		MainBehavior.Instance.setPause(true);
 	}
 
 	public void _PB_Menu() {
 		showMenu();
-		SingletonBehaviour<MainBehavior>.Instance.backToMenu();
+		MainBehavior.Instance.backToMenu();
 	}
 
 	public void _PB_ToogleDragon() {
-		SingletonBehaviour<MainBehavior>.Instance.toggleDragonMode();
+		MainBehavior.Instance.toggleDragonMode();
 		updateDragonMode();
 		// The position is read from the particle child of the dragon button, so the sound and the
 		// effect both start where that child sits on screen.
 		Vector3 v3 = transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").FindChild("Particule").position;
 		// getDragonMode() is read after the toggle, so the "Dragon" sound plays when the mode was
 		// just switched on and "StopDragon" plays when it was just switched off.
-		SingletonBehaviour<MainBehavior>.Instance.sound.playOnce(SingletonBehaviour<MainBehavior>.Instance.getDragonMode() ?"Dragon" : "StopDragon", new Vector2(v3.x, v3.y));
-		UnityEngine.Object go = Instantiate(SingletonBehaviour<MainBehavior>.Instance.getDragonMode() ? prefabParticuleDragonOn : prefabParticuleDragonOff, v3, Quaternion.identity);
+		MainBehavior.Instance.sound.playOnce(MainBehavior.Instance.getDragonMode() ?"Dragon" : "StopDragon", new Vector2(v3.x, v3.y));
+		UnityEngine.Object go = Instantiate(MainBehavior.Instance.getDragonMode() ? prefabParticuleDragonOn : prefabParticuleDragonOff, v3, Quaternion.identity);
 		// The spawned effect is destroyed two seconds after it is created, whatever the dragon
 		// state is by then.
 		Destroy(go, 2f);
 	}
 
 	public void _PB_Replay() {
-		if(SingletonBehaviour<PurchaseManager>.Instance.checkNoAdsVersion()) {
+		if(PurchaseManager.Instance.checkNoAdsVersion()) {
 			replay();
 		}
 		else {
 			// Without the no-ads version, the replay waits for the ad. It is registered as the
 			// ad's show-result callback, so it runs after the interstitial ends.
 			EventLinker el = new EventLinker(gameObject, "replay");
-			SingletonBehaviour<AdSystem>.Instance.setEventShowResult(el);
-			bool success = SingletonBehaviour<AdSystem>.Instance.showInterstitial(false, false);
+			AdSystem.Instance.setEventShowResult(el);
+			bool success = AdSystem.Instance.showInterstitial(false, false);
 			// If the interstitial could not be shown, no result event will arrive, so the replay
 			// starts at once instead of leaving the player on the end screen.
 			if(success == false) {
@@ -113,28 +113,28 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	}
 
 	public void replay() {
-		SingletonBehaviour<MainBehavior>.Instance.clearScene();
+		MainBehavior.Instance.clearScene();
 		// The show-result callback is cleared here. A later ad result then cannot start another
 		// replay in the middle of this game.
-		SingletonBehaviour<AdSystem>.Instance.clearEventShowResult();
+		AdSystem.Instance.clearEventShowResult();
 		showGame();
-		SingletonBehaviour<MainBehavior>.Instance.init();
+		MainBehavior.Instance.init();
 	}
 
 	public void _PB_Resume() {
 		showGame();
-		SingletonBehaviour<MainBehavior>.Instance.setPause(false);
+		MainBehavior.Instance.setPause(false);
 	}
 
 	public void _PB_TopScore() {
 		// The callback is set before the request, so the answer always goes to updateTopScore.
 		// Until it arrives, the board shows the loading text set below.
-		SingletonBehaviour<NetworkManager>.Instance.setScoreEvent(new EventLinker(gameObject, "updateTopScore"));
+		NetworkManager.Instance.setScoreEvent(new EventLinker(gameObject, "updateTopScore"));
 		// The second argument is 1 for hard mode and 0 for normal mode. The hardcore badge below
 		// follows the same flag.
-		SingletonBehaviour<NetworkManager>.Instance.updateTopScore(50, SingletonBehaviour<MainBehavior>.Instance.getHardMode() ? 1 : 0);
-		transform.FindChild("Canvas").FindChild("TopScore").FindChild("Hardcore").gameObject.SetActive(SingletonBehaviour<MainBehavior>.Instance.getHardMode());
-		transform.FindChild("Canvas").FindChild("TopScore").FindChild("ScoreContent").FindChild("MaskContent").FindChild("Content").GetComponent<Text>().text = SingletonBehaviour<LanguageManager>.Instance.GetText("topscore.loading");
+		NetworkManager.Instance.updateTopScore(50, MainBehavior.Instance.getHardMode() ? 1 : 0);
+		transform.FindChild("Canvas").FindChild("TopScore").FindChild("Hardcore").gameObject.SetActive(MainBehavior.Instance.getHardMode());
+		transform.FindChild("Canvas").FindChild("TopScore").FindChild("ScoreContent").FindChild("MaskContent").FindChild("Content").GetComponent<Text>().text = LanguageManager.Instance.GetText("topscore.loading");
 		showTopScore();
 	}
 
@@ -158,20 +158,20 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	}
 
 	public void _PB_SettingSound() {
-		SingletonBehaviour<AudioManager>.Instance.toggleSound();
+		AudioManager.Instance.toggleSound();
 		updateSetting();
 	}
 
 	public void _PB_SettingMusic() {
-		SingletonBehaviour<AudioManager>.Instance.toggleMusic();
+		AudioManager.Instance.toggleMusic();
 		updateSetting();
 	}
 
 	public void _PB_SettingLanguage(int lang) {
 		// Choosing the language that is already selected does nothing, so the settings screen is
 		// not redrawn.
-		if(lang != SingletonBehaviour<LanguageManager>.Instance.getLanguageSelected()) {
-			SingletonBehaviour<LanguageManager>.Instance.setLanguage(lang);
+		if(lang != LanguageManager.Instance.getLanguageSelected()) {
+			LanguageManager.Instance.setLanguage(lang);
 			updateSetting();
 		}
 	}
@@ -183,70 +183,70 @@ public class UIManager : SingletonBehaviour<UIManager> {
 			portrait = wantPortrait;
 			PlayerPrefs.SetInt(SCREEN_ORIENT, portrait ? 1 : 0);
 			Screen.orientation = portrait ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
-			SingletonBehaviour<UIManager>.Instance.usePortraitLayout(portrait);
+			UIManager.Instance.usePortraitLayout(portrait);
 		}
 	}
 
 	public void _PB_SettingAds() {
-		if(!SingletonBehaviour<PurchaseManager>.Instance.checkNoAdsVersion()) {
+		if(!PurchaseManager.Instance.checkNoAdsVersion()) {
 			string textpopup = "popup.noads";
-			PopUpButton yesB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quityes"), new EventLinker(gameObject, "_ev_BuyNoAds"));
-			PopUpButton noB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quitno"), null);
-			string contents = SingletonBehaviour<LanguageManager>.Instance.GetText(textpopup) + SingletonBehaviour<PurchaseManager>.Instance.getPriceNoAdsVersion();
-			string title = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.noadstitle");
-			SingletonBehaviour<PopUpManager>.Instance.creatPopUpQuestion(1, title, contents, yesB, noB);
+			PopUpButton yesB  = new PopUpButton(LanguageManager.Instance.GetText("popup.quityes"), new EventLinker(gameObject, "_ev_BuyNoAds"));
+			PopUpButton noB  = new PopUpButton(LanguageManager.Instance.GetText("popup.quitno"), null);
+			string contents = LanguageManager.Instance.GetText(textpopup) + PurchaseManager.Instance.getPriceNoAdsVersion();
+			string title = LanguageManager.Instance.GetText("popup.noadstitle");
+			PopUpManager.Instance.creatPopUpQuestion(1, title, contents, yesB, noB);
 		}
 	}
 
 	public void _PB_SettingRestoreAds() {
-		if(!SingletonBehaviour<PurchaseManager>.Instance.checkNoAdsVersion()) {
+		if(!PurchaseManager.Instance.checkNoAdsVersion()) {
 			// The purchase callback is cleared, so only the restore callback reacts to this
 			// request and the purchase-thanks popup is not shown.
-			SingletonBehaviour<PurchaseManager>.Instance.setMarketPurchaseEvent(null);
-			SingletonBehaviour<PurchaseManager>.Instance.setRestoreTransactionsEvent(new EventLinker(gameObject, "_ev_RestoreNoAdsSuccess"));
-			SingletonBehaviour<PurchaseManager>.Instance.restoreNoAdsVersion();
+			PurchaseManager.Instance.setMarketPurchaseEvent(null);
+			PurchaseManager.Instance.setRestoreTransactionsEvent(new EventLinker(gameObject, "_ev_RestoreNoAdsSuccess"));
+			PurchaseManager.Instance.restoreNoAdsVersion();
 		}
 	}
 
 	public void _PB_ShareTW() {
 		string strShare = string.Empty;
 		// A score equal to the best score counts as a record too, so the record wording is used.
-		if(SingletonBehaviour<MainBehavior>.Instance.getScore() >= SingletonBehaviour<MainBehavior>.Instance.getBestScore()) {
-			strShare = SingletonBehaviour<LanguageManager>.Instance.GetText("share.scorerecord1") + SingletonBehaviour<MainBehavior>.Instance.getScore().ToString() + SingletonBehaviour<LanguageManager>.Instance.GetText("share.score2");
+		if(MainBehavior.Instance.getScore() >= MainBehavior.Instance.getBestScore()) {
+			strShare = LanguageManager.Instance.GetText("share.scorerecord1") + MainBehavior.Instance.getScore().ToString() + LanguageManager.Instance.GetText("share.score2");
 		}
 		else {
-			strShare = SingletonBehaviour<LanguageManager>.Instance.GetText("share.score1") + SingletonBehaviour<MainBehavior>.Instance.getScore().ToString() + SingletonBehaviour<LanguageManager>.Instance.GetText("share.score2");
+			strShare = LanguageManager.Instance.GetText("share.score1") + MainBehavior.Instance.getScore().ToString() + LanguageManager.Instance.GetText("share.score2");
 		}
 
-		SingletonBehaviour<SocialNetwork>.Instance.ShareToTwitter(strShare);
+		SocialNetwork.Instance.ShareToTwitter(strShare);
 	}
 
 	public void _PB_ShareFB() {
 		string strShare = string.Empty;
 		// This uses the same rule as the Twitter share: a tie with the best score uses the record
 		// wording.
-		if(SingletonBehaviour<MainBehavior>.Instance.getScore() >= SingletonBehaviour<MainBehavior>.Instance.getBestScore()) {
-			strShare = SingletonBehaviour<LanguageManager>.Instance.GetText("share.scorerecord1") + SingletonBehaviour<MainBehavior>.Instance.getScore().ToString() + SingletonBehaviour<LanguageManager>.Instance.GetText("share.score2");
+		if(MainBehavior.Instance.getScore() >= MainBehavior.Instance.getBestScore()) {
+			strShare = LanguageManager.Instance.GetText("share.scorerecord1") + MainBehavior.Instance.getScore().ToString() + LanguageManager.Instance.GetText("share.score2");
 		}
 		else {
-			strShare = SingletonBehaviour<LanguageManager>.Instance.GetText("share.score1") + SingletonBehaviour<MainBehavior>.Instance.getScore().ToString() + SingletonBehaviour<LanguageManager>.Instance.GetText("share.score2");
+			strShare = LanguageManager.Instance.GetText("share.score1") + MainBehavior.Instance.getScore().ToString() + LanguageManager.Instance.GetText("share.score2");
 		}
 
-		SingletonBehaviour<SocialNetwork>.Instance.ShareToFacebook(strShare);
+		SocialNetwork.Instance.ShareToFacebook(strShare);
 	}
 	
 	// EVENTs
 	public void _ev_Lost() {
-		SingletonBehaviour<MainBehavior>.Instance.setParticuleActive(false);
+		MainBehavior.Instance.setParticuleActive(false);
 		showEnd();
 	}
 
 	public void _ev_AskQuit() {
-		PopUpButton yesB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quityes"), new EventLinker(gameObject, "_ev_QuitGame"));
-		PopUpButton noB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quitno"), null);
-		string title = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quittitle");
-		string contents = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quittext");
-		SingletonBehaviour<PopUpManager>.Instance.creatPopUpQuestion(1, title, contents, yesB, noB);
+		PopUpButton yesB  = new PopUpButton(LanguageManager.Instance.GetText("popup.quityes"), new EventLinker(gameObject, "_ev_QuitGame"));
+		PopUpButton noB  = new PopUpButton(LanguageManager.Instance.GetText("popup.quitno"), null);
+		string title = LanguageManager.Instance.GetText("popup.quittitle");
+		string contents = LanguageManager.Instance.GetText("popup.quittext");
+		PopUpManager.Instance.creatPopUpQuestion(1, title, contents, yesB, noB);
 	}
 
 	public void _ev_QuitGame() {
@@ -254,31 +254,31 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	}
 
 	public void _ev_ErrGenuine() {
-		PopUpButton okB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.cheatok"), null);
-		string title = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.quittitle");
-		string contents = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.cheattext");
-		SingletonBehaviour<PopUpManager>.Instance.creatPopUpInformation(11, title, contents, okB);
+		PopUpButton okB  = new PopUpButton(LanguageManager.Instance.GetText("popup.cheatok"), null);
+		string title = LanguageManager.Instance.GetText("popup.quittitle");
+		string contents = LanguageManager.Instance.GetText("popup.cheattext");
+		PopUpManager.Instance.creatPopUpInformation(11, title, contents, okB);
 	}
 
 	public void _ev_BuyNoAds() {
-		SingletonBehaviour<PurchaseManager>.Instance.setMarketPurchaseEvent(new EventLinker(gameObject, "_ev_BuyingNoAdsSucces"));
-		SingletonBehaviour<PurchaseManager>.Instance.buyNoAdsVersion();
+		PurchaseManager.Instance.setMarketPurchaseEvent(new EventLinker(gameObject, "_ev_BuyingNoAdsSucces"));
+		PurchaseManager.Instance.buyNoAdsVersion();
 	}
 
 	public void _ev_BuyingNoAdsSucces() {
-		PopUpButton okB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.cheatok"), null);
-		string title = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.noadstitle");
-		string contents = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.thxnoads");
-		SingletonBehaviour<PopUpManager>.Instance.creatPopUpInformation(12, title, contents, okB);
+		PopUpButton okB  = new PopUpButton(LanguageManager.Instance.GetText("popup.cheatok"), null);
+		string title = LanguageManager.Instance.GetText("popup.noadstitle");
+		string contents = LanguageManager.Instance.GetText("popup.thxnoads");
+		PopUpManager.Instance.creatPopUpInformation(12, title, contents, okB);
 		// After the thanks popup the settings screen closes and the menu opens.
 		_PB_Setting(false);
 	}
 
 	public void _ev_RestoreNoAdsSuccess(bool success) {
-		PopUpButton okB  = new PopUpButton(SingletonBehaviour<LanguageManager>.Instance.GetText("popup.cheatok"), null);
-		string title = SingletonBehaviour<LanguageManager>.Instance.GetText("popup.noadstitle");
-		string contents = SingletonBehaviour<LanguageManager>.Instance.GetText(success ? "popup.successnoads" : "popup.failnoads");
-		SingletonBehaviour<PopUpManager>.Instance.creatPopUpInformation(12, title, contents, okB);
+		PopUpButton okB  = new PopUpButton(LanguageManager.Instance.GetText("popup.cheatok"), null);
+		string title = LanguageManager.Instance.GetText("popup.noadstitle");
+		string contents = LanguageManager.Instance.GetText(success ? "popup.successnoads" : "popup.failnoads");
+		PopUpManager.Instance.creatPopUpInformation(12, title, contents, okB);
 		// The popup text depends on the success flag, and the settings screen closes whether the
 		// restore worked or not.
 		_PB_Setting(false);
@@ -286,16 +286,16 @@ public class UIManager : SingletonBehaviour<UIManager> {
 
 	private void showNews() {
 		//search actual news
-		News news = SingletonBehaviour<NetworkManager>.Instance.getNews();
+		News news = NetworkManager.Instance.getNews();
 		if(news != null) {
-			SingletonBehaviour<PopUpManager>.Instance.creatPopUpInformation(5, news.m_title, news.m_contents, null);
+			PopUpManager.Instance.creatPopUpInformation(5, news.m_title, news.m_contents, null);
 			// Only a positive code gives dragon points. A code of zero or below just shows the
 			// news popup.
 			if(news.m_code > 0) {
-				SingletonBehaviour<MainBehavior>.Instance.addDragonPoint(news.m_code);
+				MainBehavior.Instance.addDragonPoint(news.m_code);
 			}
 			// The news is skipped only after its popup and any reward.
-			SingletonBehaviour<NetworkManager>.Instance.skipLastNews();
+			NetworkManager.Instance.skipLastNews();
 		}
 	}
 
@@ -329,7 +329,7 @@ public class UIManager : SingletonBehaviour<UIManager> {
 		transform.FindChild("Canvas").FindChild("SettingMenu").gameObject.SetActive(false);
 		// This call both tests and saves the best score, so it must run once per end screen. Its
 		// result decides whether the record label or the best-score label is shown.
-		bool isRecord = SingletonBehaviour<MainBehavior>.Instance.testAndSaveBestScore();
+		bool isRecord = MainBehavior.Instance.testAndSaveBestScore();
 		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("Record").gameObject.SetActive(isRecord);
 		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("BestScore").gameObject.SetActive(!isRecord);
 		transform.FindChild("Canvas").FindChild("TopScore").gameObject.SetActive(false);
@@ -373,10 +373,10 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	public void updateBestScore(int bestscore) {
 		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Score").GetComponent<Text>().text = bestscore.ToString();
 		transform.FindChild("Canvas").FindChild("PauseMenu").FindChild("BestScore").GetComponent<Text>().text = bestscore.ToString();
-		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("BestScore").GetComponent<Text>().text = SingletonBehaviour<LanguageManager>.Instance.GetText("end.bestscore") + bestscore.ToString();
+		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("BestScore").GetComponent<Text>().text = LanguageManager.Instance.GetText("end.bestscore") + bestscore.ToString();
 		// The same string, built from the best score with the argument 3 and the mode's key, is
 		// shown on both the main menu and the end screen.
-		string hashScore = SingletonBehaviour<MainBehavior>.Instance.getSecureString(bestscore, 3, SingletonBehaviour<MainBehavior>.Instance.getHardMode());
+		string hashScore = MainBehavior.Instance.getSecureString(bestscore, 3, MainBehavior.Instance.getHardMode());
 		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Hash").GetComponent<Text>().text = hashScore;
 		transform.FindChild("Canvas").FindChild("LostMenu").FindChild("Hash").GetComponent<Text>().text = hashScore;
 	}
@@ -384,8 +384,8 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	public void updateTopScore() {
 		// This is the fallback when the server list is null or empty: one line at rank 1 with the
 		// local name, a star and the local best score, for example "\n1\t- name* 120".
-		string txt = "\n1\t- " + SingletonBehaviour<MainBehavior>.Instance.getPlayerName() + "* " + SingletonBehaviour<MainBehavior>.Instance.getBestScore().ToString();
-		LinkedList<Score> topscore = SingletonBehaviour<NetworkManager>.Instance.getTopScore();
+		string txt = "\n1\t- " + MainBehavior.Instance.getPlayerName() + "* " + MainBehavior.Instance.getBestScore().ToString();
+		LinkedList<Score> topscore = NetworkManager.Instance.getTopScore();
 		if(topscore != null && topscore.Count > 0) {
 			txt = "\n";
 			int i = 1;
@@ -400,29 +400,29 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	}
 
 	public void updateSetting() {
-		string strON = SingletonBehaviour<LanguageManager>.Instance.GetText("setting.on");
-		string strOFF = SingletonBehaviour<LanguageManager>.Instance.GetText("setting.off");
-		int idLangSelect = SingletonBehaviour<LanguageManager>.Instance.getLanguageSelected();
-		for(int i = 0; i < SingletonBehaviour<LanguageManager>.Instance.getCountLanguage(); ++i) {
+		string strON = LanguageManager.Instance.GetText("setting.on");
+		string strOFF = LanguageManager.Instance.GetText("setting.off");
+		int idLangSelect = LanguageManager.Instance.getLanguageSelected();
+		for(int i = 0; i < LanguageManager.Instance.getCountLanguage(); ++i) {
 			// The language buttons must be named Lang0 up to Lang(count-1). The selected one turns
 			// white and the others grey.
 			transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Language").FindChild("Lang" + i).FindChild("Text").GetComponent<Text>().color = ((i == idLangSelect) ? Color.white : Color.grey);
 		}
-		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Sound").FindChild("Button").FindChild("Text").GetComponent<Text>().text = SingletonBehaviour<AudioManager>.Instance.isSound() ? strON : strOFF;
-		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Music").FindChild("Button").FindChild("Text").GetComponent<Text>().text = SingletonBehaviour<AudioManager>.Instance.isMusic() ? strON : strOFF;
-		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Ads").FindChild("Button").FindChild("Text").GetComponent<Text>().text = SingletonBehaviour<LanguageManager>.Instance.GetText(SingletonBehaviour<PurchaseManager>.Instance.checkNoAdsVersion() ? "setting.vnoads" : "setting.vads");
+		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Sound").FindChild("Button").FindChild("Text").GetComponent<Text>().text = AudioManager.Instance.isSound() ? strON : strOFF;
+		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Music").FindChild("Button").FindChild("Text").GetComponent<Text>().text = AudioManager.Instance.isMusic() ? strON : strOFF;
+		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Ads").FindChild("Button").FindChild("Text").GetComponent<Text>().text = LanguageManager.Instance.GetText(PurchaseManager.Instance.checkNoAdsVersion() ? "setting.vnoads" : "setting.vads");
 		// The restore button shows only while ads are still active and the platform is not
 		// Android.
-		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Ads").FindChild("Restore").gameObject.SetActive(!SingletonBehaviour<PurchaseManager>.Instance.checkNoAdsVersion() && Application.platform != RuntimePlatform.Android);
+		transform.FindChild("Canvas").FindChild("SettingMenu").FindChild("Ads").FindChild("Restore").gameObject.SetActive(!PurchaseManager.Instance.checkNoAdsVersion() && Application.platform != RuntimePlatform.Android);
 	}
 
 	public void updateMode() {
-		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").FindChild("Cadre").gameObject.SetActive(SingletonBehaviour<MainBehavior>.Instance.isHardModeUnlock());
+		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").FindChild("Cadre").gameObject.SetActive(MainBehavior.Instance.isHardModeUnlock());
 		// The hard flag sets the menu label, the three Hard markers, the Normal or Hard
 		// environment under the "Environement" tag, and the camera background, all together.
-		if(SingletonBehaviour<MainBehavior>.Instance.getHardMode()) {
+		if(MainBehavior.Instance.getHardMode()) {
 			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").GetComponent<Text>().color = Color.red;
-			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").GetComponent<Text>().text = SingletonBehaviour<LanguageManager>.Instance.GetText("main.hard");
+			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").GetComponent<Text>().text = LanguageManager.Instance.GetText("main.hard");
 			transform.FindChild("Canvas").FindChild("LostMenu").FindChild("Hard").gameObject.SetActive(true);
 			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Hard").gameObject.SetActive(true);
 			transform.FindChild("Canvas").FindChild("InGame").FindChild("Hard").gameObject.SetActive(true);
@@ -432,7 +432,7 @@ public class UIManager : SingletonBehaviour<UIManager> {
 		}
 		else {
 			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").GetComponent<Text>().color = Color.white;
-			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").GetComponent<Text>().text = SingletonBehaviour<LanguageManager>.Instance.GetText("main.normal");
+			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Mode").GetComponent<Text>().text = LanguageManager.Instance.GetText("main.normal");
 			transform.FindChild("Canvas").FindChild("LostMenu").FindChild("Hard").gameObject.SetActive(false);
 			transform.FindChild("Canvas").FindChild("MainMenu").FindChild("Hard").gameObject.SetActive(false);
 			transform.FindChild("Canvas").FindChild("InGame").FindChild("Hard").gameObject.SetActive(false);
@@ -445,20 +445,20 @@ public class UIManager : SingletonBehaviour<UIManager> {
 	public void updateDragonMode() {
 		// The dragon button is shown only while there are dragon points left and the dragon has
 		// not already been used.
-		transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").gameObject.SetActive((SingletonBehaviour<MainBehavior>.Instance.getDragonPoint() > 0) && (!SingletonBehaviour<MainBehavior>.Instance.getDragonAlreadyUsed()));
+		transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").gameObject.SetActive((MainBehavior.Instance.getDragonPoint() > 0) && (!MainBehavior.Instance.getDragonAlreadyUsed()));
 		Color colornotselect = Color.white;
 		// When dragon mode is off, the button is drawn in white at 0.7 alpha. When it is on, it is
 		// fully opaque.
 		colornotselect.a = 0.7f;
-		transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").FindChild("Button").GetComponent<Image>().color = (SingletonBehaviour<MainBehavior>.Instance.getDragonMode()) ? Color.white : colornotselect;
-		transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").FindChild("Particule").gameObject.SetActive(SingletonBehaviour<MainBehavior>.Instance.getDragonMode());
+		transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").FindChild("Button").GetComponent<Image>().color = (MainBehavior.Instance.getDragonMode()) ? Color.white : colornotselect;
+		transform.FindChild("Canvas").FindChild("InGame").FindChild("BDragon").FindChild("Particule").gameObject.SetActive(MainBehavior.Instance.getDragonMode());
 	}
 
 	public void updateDragonPoint(int dp) {
 		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("DragonPoint").GetComponent<Text>().text = dp.ToString();
 		// The add button is hidden once the dragon points reach the maximum, so rewarded ads can
 		// only be offered below that limit.
-		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("DragonPoint").FindChild("Add").gameObject.SetActive((dp < SingletonBehaviour<MainBehavior>.Instance.getMaxDragonPoint()));
+		transform.FindChild("Canvas").FindChild("MainMenu").FindChild("DragonPoint").FindChild("Add").gameObject.SetActive((dp < MainBehavior.Instance.getMaxDragonPoint()));
 	}
 
 	public void setCountdown(int val) {

@@ -11,12 +11,12 @@ public class LanguageImage : MonoBehaviour {
 	void Start () {
 		imageScript = GetComponent<Image>();
 		// Registers with LanguageManager so later language changes call languageChanged.
-		SingletonBehaviour<LanguageManager>.Instance.declareLanguageImage(this);
+		LanguageManager.Instance.declareLanguageImage(this);
 		languageChanged();
 	}
 	
 	public void languageChanged(){
-		int actuLanguage = SingletonBehaviour<LanguageManager>.Instance.getLanguageSelected();
+		int actuLanguage = LanguageManager.Instance.getLanguageSelected();
 		// A language with no matching sprite keeps the current image.
 		if(actuLanguage < images.Length){
 			imageScript.sprite = images[actuLanguage];
