@@ -363,9 +363,9 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 	}
 
 	public void setParticuleActive(bool isactive) {
-		ParticleSystem[] ds = GameObject.FindObjectsOfType<ParticleSystem>();
+		ParticleSystem[] particles = GameObject.FindObjectsOfType<ParticleSystem>();
 
-		foreach (ParticleSystem p in ds) {
+		foreach (ParticleSystem p in particles) {
 			if(isactive && p.gameObject.activeSelf){
 				p.Play();
 			} else {

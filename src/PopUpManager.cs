@@ -121,10 +121,10 @@ public class PopUpManager : SingletonBehaviour<PopUpManager> {
 		_popups[id].hide();
 		// The reference is taken before removal so the object can still be destroyed after it
 		// leaves the dictionary.
-		GameObject tMPX = _popups[id].gameObject;
+		GameObject popUpObject = _popups[id].gameObject;
 		_popups.Remove(id);
 		// showRightWindow runs after removal, so the window being closed cannot be picked again.
-		GameObject.Destroy(tMPX,0.01f);
+		GameObject.Destroy(popUpObject,0.01f);
 		showRightWindow();
 		return true;
 	}

@@ -32,8 +32,8 @@ public class SoundPlayer {
 	/// <summary>
 	/// init must run before playLoop or stopLoop, which use this source.
 	/// </summary>
-	public void init(AudioSource ad){
-		audio = ad;
+	public void init(AudioSource source){
+		audio = source;
 		audio.loop = true;
 	}
 
