@@ -874,7 +874,7 @@ public class MainBehavior : SingletonBehaviour<MainBehavior> {
 	/// <param name="testedColor">La couleur à vérifier</param>
 	/// <returns>la réponse</returns>
 	public bool testButtonColor (_color testedColor) {
-		return buttonList[((int)testedColor) + (UIManager.Instance.isPortrait() ? 0 : 4)].getPressed();
+		return buttonList[((int)testedColor) + (UIManager.Instance.isPortrait() ? 0 : COUNT_COLOR_NORMAL)].getPressed();
 	}
 	
 	/// <summary>

@@ -130,9 +130,9 @@ public class UIManager : SingletonBehaviour<UIManager> {
 		// The callback is set before the request, so the answer always goes to updateTopScore.
 		// Until it arrives, the board shows the loading text set below.
 		NetworkManager.Instance.setScoreEvent(new EventLinker(gameObject, "updateTopScore"));
-		// The second argument is 1 for hard mode and 0 for normal mode. The hardcore badge below
+		// The second argument is the slot of the current mode. The hardcore badge below
 		// follows the same flag.
-		NetworkManager.Instance.updateTopScore(50, MainBehavior.Instance.getHardMode() ? 1 : 0);
+		NetworkManager.Instance.updateTopScore(50, MainBehavior.Instance.getHardMode() ? (int)_topScoreType.HARDMODE_SCORE : (int)_topScoreType.NORMALMODE_SCORE);
 		transform.FindChild("Canvas").FindChild("TopScore").FindChild("Hardcore").gameObject.SetActive(MainBehavior.Instance.getHardMode());
 		transform.FindChild("Canvas").FindChild("TopScore").FindChild("ScoreContent").FindChild("MaskContent").FindChild("Content").GetComponent<Text>().text = LanguageManager.Instance.GetText("topscore.loading");
 		showTopScore();
@@ -189,10 +189,9 @@ public class UIManager : SingletonBehaviour<UIManager> {
 
 	public void _PB_SettingAds() {
 		if(!PurchaseManager.Instance.checkNoAdsVersion()) {
-			string textpopup = "popup.noads";
 			PopUpButton yesB  = new PopUpButton(LanguageManager.Instance.GetText("popup.quityes"), new EventLinker(gameObject, "_ev_BuyNoAds"));
 			PopUpButton noB  = new PopUpButton(LanguageManager.Instance.GetText("popup.quitno"), null);
-			string contents = LanguageManager.Instance.GetText(textpopup) + PurchaseManager.Instance.getPriceNoAdsVersion();
+			string contents = LanguageManager.Instance.GetText("popup.noads") + PurchaseManager.Instance.getPriceNoAdsVersion();
 			string title = LanguageManager.Instance.GetText("popup.noadstitle");
 			PopUpManager.Instance.creatPopUpQuestion(1, title, contents, yesB, noB);
 		}
